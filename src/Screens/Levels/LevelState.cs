@@ -1,0 +1,14 @@
+namespace CatGame.Screens.Levels
+{
+    /// <summary>
+    /// Phases a level can be in.
+    /// </summary>
+    public enum LevelState
+    {
+        Intro,
+        Running,
+        Outro,
+        Exit,
+        LoadingAnimation,
+    }
+}
