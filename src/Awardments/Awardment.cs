@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using FlatRedBall;
-using FlatRedBall.Math;
 using FlatRedBall.Graphics;
 using CatGame.Screens;
 using CatGame.Objects.Base;

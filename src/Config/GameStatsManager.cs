@@ -99,6 +99,7 @@ namespace CatGame.Config
                     var count = writer.BaseStream.Read(bytes, 0, (int)writer.BaseStream.Length);
                     ms.Write(bytes, 0, count);
                     ms.Write(mSalt, 0, mSalt.Length);
+                    ms.Position = 0;
 
                     var hash = md.ComputeHash(ms);
                     writer.Write(hash);
@@ -121,10 +122,9 @@ namespace CatGame.Config
                 mTotalStars = reader.ReadInt32();
                 mTotalRealDeaths = reader.ReadInt32();
                 mTotalStagesCompleted = reader.ReadInt32();
-                AwardmentManager.Instance.AwardmentMask = reader.ReadInt32();
                 // Values are applied before verification and replaced with zeros if the check
-                // fails.
-                AwardmentManager.Instance.UpdateAwardmentStates();
+                // fails; awardments are unlocked only after the check.
+                AwardmentManager.Instance.AwardmentMask = reader.ReadInt32();
 
                 // Rereads everything except the trailing 16-byte hash. For example, a 36-byte file
                 // hashes bytes 0..19, and ReadBytes(16) then returns bytes 20..35.
@@ -134,6 +134,7 @@ namespace CatGame.Config
                 {
                     ms.Write(reader.ReadBytes((int)reader.BaseStream.Length - 16), 0, (int)reader.BaseStream.Length - 16);
                     ms.Write(mSalt, 0, mSalt.Length);
+                    ms.Position = 0;
 
                     var hash = md.ComputeHash(ms);
                     var readHash = reader.ReadBytes(16);
@@ -145,9 +146,9 @@ namespace CatGame.Config
                         mTotalRealDeaths = 0;
                         mTotalStagesCompleted = 0;
                         AwardmentManager.Instance.AwardmentMask = 0;
-                        AwardmentManager.Instance.UpdateAwardmentStates();
                     }
 
+                    AwardmentManager.Instance.UpdateAwardmentStates();
                 }
             }
             catch 

@@ -1,34 +1,19 @@
-using System;
 using System.Collections.Generic;
-using FlatRedBallStuff.Performance_Testing;
 using Key = Microsoft.Xna.Framework.Input.Keys;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
-using CatGame.Objects.Blocks;
-using CatGame.Objects.Particles;
-using CatGame.Managers;
 using FlatRedBall;
 using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Math;
 using FlatRedBall.Instructions;
 
 using FlatRedBall.Graphics;
-using FlatRedBall.Utilities;
 using CatGame.Objects.Base;
-using CatGame.Objects.Cat;
 using CatGame.ParticleEngine;
 
-using FlatRedBall.AI.Pathfinding;
 
-using FlatRedBall.AI.Pathfinding;
 
-using GeeksVsZombies;
-using CatGame.Objects.GUI;
-using CatGame.Objects.Items;
-using CatGame.Objects.Enemies;
 
 using System.Xml.Serialization;
 

@@ -12,18 +12,9 @@ using Microsoft.Xna.Framework.Media;
 using FlatRedBall;
 using FlatRedBall.Audio;
 using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Text;
 using FlatRedBall.Input;
-using FlatRedBall.IO;
-using FlatRedBall.Localization;
-using FlatRedBall.Math.Collision;
-using FlatRedBall.Math.Paths;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Math.Splines;
-using FlatRedBall.Utilities;
 using CatGame.Config;
 using CatGame.Screens.Base;
 using CatGame.Sounds;
@@ -227,7 +218,7 @@ namespace CatGame.Screens
                     // StartAsyncLoad.
                     MoveToScreen(string.Empty);
                     break;
-                case AsyncLoadingState.None:
+                case AsyncLoadingState.NotStarted:
                     if (firstTimeCalled)
                     {
                         // The logo starts fading in half a second after the first frame, so no

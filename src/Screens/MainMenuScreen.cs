@@ -15,7 +15,6 @@ using FlatRedBall.Math.Geometry;
 
 using FlatRedBall.Input;
 
-using CatGame.Audio;
 using CatGame.Config;
 using CatGame.Awardments;
 using CatGame.ParticleEngine;
@@ -28,13 +27,6 @@ using CatGame.Storage;
 using CatGame.Sounds;
 using CatGame.Scores;
 using CatGame.Objects.Font;
-using CatGame.ParticleEngine.Emitters;
-using CatGame.Objects.Menu;
-using CatGame.ParticleEngine.Entities;
-using CatGame.ParticleEngine.Initializers;
-using CatGame.ParticleEngine.Modifiers;
-using CatGame.ParticleEngine.Renderers;
-using FlatRedBall.Graphics.Particle;
 using CatGame.Objects.Game;
 
 namespace CatGame.Screens
@@ -627,7 +619,7 @@ namespace CatGame.Screens
 
             // Menu input is handled only while no async load is running. During a load the screen
             // only waits for the Done state.
-            if (mLoadState == AsyncLoadingState.None)
+            if (mLoadState == AsyncLoadingState.NotStarted)
             {
                 // menu input
                 if (mScreenState == ScreenState.WaitForController)

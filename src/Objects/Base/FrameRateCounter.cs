@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using System.Text;
-using System.Reflection;
 
 namespace CatGame.Objects.Base
 {
@@ -14,21 +13,19 @@ namespace CatGame.Objects.Base
         private SpriteFont mSpriteFont;
 
         private TimeSpan mElapsedTime = TimeSpan.Zero;
-        private string mFpsString;
         private StringBuilder mFpsBuilder;
 
         private int mFrameRate;
         private int mFrameCounter;
 
-        public FrameRateCounter(Game game) : base(game)
+        public FrameRateCounter(Microsoft.Xna.Framework.Game game) : base(game)
         {
             mCm = new ContentManager(game.Services);
 
-            // Reads the builder's internal string, so that the fps text can be drawn without allocating a new string each frame.
+            // The builder is drawn directly, so that the fps text is drawn without allocating a new string each frame.
             mFpsBuilder = new StringBuilder(8, 8);
             // Capacity and maximum of 8 limit the text to 8 characters: "fps: " takes 5, which
             // leaves 3 for digits.
-            mFpsString = (string) mFpsBuilder.GetType().GetField("m_StringValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mFpsBuilder);
         }
 
         protected override void LoadContent()
@@ -65,8 +62,7 @@ namespace CatGame.Objects.Base
             mFpsBuilder.Length = 0;
             mFpsBuilder.ConcatFormat("fps: {0}", mFrameRate);
             mSpriteBatch.Begin();
-            // mFpsString shares the builder's buffer, so it shows the text written above.
-            mSpriteBatch.DrawString(mSpriteFont, mFpsString, new Vector2(32, 32), Color.White);
+            mSpriteBatch.DrawString(mSpriteFont, mFpsBuilder, new Vector2(32, 32), Color.White);
 
             mSpriteBatch.End();
         }

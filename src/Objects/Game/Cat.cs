@@ -9,15 +9,12 @@ using FlatRedBall.Graphics;
 using CatGame.Objects.Game.FX;
 using CatGame.Sounds;
 using CatGame.Config;
-using FlatRedBall.Graphics.Particle;
 using CatGame.Rumble;
 using CatGame.Screens.Levels;
 using CatGame.Screens.Base;
 using CatGame.Awardments;
 using CatGame.ParticleEngine;
-using CatGame.Generic;
 using System;
-using CatGame.Objects.HUD;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using System.Text;
 using FlatRedBall;
 using FlatRedBall.Graphics;
@@ -112,17 +111,15 @@ namespace CatGame.Objects.Game
             // Concat here is an extension on StringBuilder used for the integers, so the builder
             // is filled in place.
             mCurrentPointBuilder.Concat(mCurrent).Append("/").Concat(mMax);
-            // Reads the builder's private backing string by reflection so the Text shows that same
-            // string object; later edits to the builder then appear without assigning DisplayText
-            // again. This depends on the runtime's StringBuilder having a field named
-            // m_StringValue.
-            mCurrentPoints.DisplayText = (string)mCurrentPointBuilder.GetType().GetField("m_StringValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mCurrentPointBuilder);
+            // The Text shows the builder's text, so DisplayText is set again wherever the builder
+            // is refilled.
+            mCurrentPoints.DisplayText = mCurrentPointBuilder.ToString();
 
             mCurrentPercentageBuilder.Length = 0;
             // Percentage is truncated toward zero; e.g. 2 of 3 gives 66, not 67. A Max of 0 leads
             // to a division by zero in float, and the cast of the result is undefined.
             mCurrentPercentageBuilder.Concat((int)(((float)mCurrent / (float)mMax) * 100)).Append(" %");
-            mPercentage.DisplayText = (string)mCurrentPercentageBuilder.GetType().GetField("m_StringValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mCurrentPercentageBuilder);
+            mPercentage.DisplayText = mCurrentPercentageBuilder.ToString();
 
             FlatRedBall.Graphics.TextManager.AddText(mCurrentPoints);
             mCurrentPoints.AttachTo(this, true);
@@ -167,11 +164,11 @@ namespace CatGame.Objects.Game
 
             mCurrentPointBuilder.Length = 0;
             mCurrentPointBuilder.Concat(mCurrent).Append("/").Concat(mMax);
-            mCurrentPoints.DisplayText = (string)mCurrentPointBuilder.GetType().GetField("m_StringValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mCurrentPointBuilder);
+            mCurrentPoints.DisplayText = mCurrentPointBuilder.ToString();
             
             mCurrentPercentageBuilder.Length = 0;
             mCurrentPercentageBuilder.Concat((int)(((float)mCurrent / (float)mMax) * 100)).Append(" %");
-            mPercentage.DisplayText = (string)mCurrentPercentageBuilder.GetType().GetField("m_StringValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mCurrentPercentageBuilder);
+            mPercentage.DisplayText = mCurrentPercentageBuilder.ToString();
             
             FlatRedBall.Graphics.TextManager.AddText(mCurrentPoints, layers[baseLayer]);
             mCurrentPoints.AttachTo(this, true);
@@ -181,8 +178,8 @@ namespace CatGame.Objects.Game
         }
 
         /// <summary>
-        /// Adds delta, clamps to 0..Max and returns the clamped value; the text refreshes only
-        /// through the shared builders, so the builders must not be reallocated.
+        /// Adds delta, clamps to 0..Max and returns the clamped value; the texts are refilled from
+        /// the builders.
         /// </summary>
         public int Update(int delta)
         {
@@ -198,6 +195,8 @@ namespace CatGame.Objects.Game
             mCurrentPointBuilder.Concat(mCurrent).Append("/").Concat(mMax);
             mCurrentPercentageBuilder.Length = 0;
             mCurrentPercentageBuilder.Concat((int)(((float)mCurrent / (float)mMax) * 100)).Append(" %");
+            mCurrentPoints.DisplayText = mCurrentPointBuilder.ToString();
+            mPercentage.DisplayText = mCurrentPercentageBuilder.ToString();
             mCurrentPoints.SetPixelPerfectScale(SpriteManager.Camera);
             mPercentage.SetPixelPerfectScale(SpriteManager.Camera);
             return mCurrent;
@@ -218,6 +217,8 @@ namespace CatGame.Objects.Game
             mCurrentPointBuilder.Concat(mCurrent).Append("/").Concat(mMax);
             mCurrentPercentageBuilder.Length = 0;
             mCurrentPercentageBuilder.Concat((int)(((float)mCurrent / (float)mMax) * 100)).Append(" %");
+            mCurrentPoints.DisplayText = mCurrentPointBuilder.ToString();
+            mPercentage.DisplayText = mCurrentPercentageBuilder.ToString();
             mCurrentPoints.SetPixelPerfectScale(SpriteManager.Camera);
             mPercentage.SetPixelPerfectScale(SpriteManager.Camera);
             return mCurrent;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using FlatRedBall.Graphics;
 using CatGame.Objects.Font;
-using CatGame.Objects.Game.Character;
 using System.Xml.Serialization;
 using System.IO;
 using CatGame.Storage;

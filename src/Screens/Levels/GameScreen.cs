@@ -17,14 +17,9 @@ using Rectangle = Microsoft.Xna.Framework.Rectangle;
 using Texture2D = Microsoft.Xna.Framework.Graphics.Texture2D;
 
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Input;
-using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Math.Splines;
 using FlatRedBall.Instructions;
-using FlatRedBall.IO;
-using FlatRedBall.Performance.Measurement;
 
 using CatGame.Awardments;
 using CatGame.Config;
@@ -531,24 +526,17 @@ namespace CatGame.Screens.Levels
             mScoreBackDrop.RelativeZ = -800;
 
             mNoticeBuilder = new StringBuilder(128, 128);
-            // DisplayText is given the builder's own internal string, read by reflection from the
-            // private field "m_StringValue", so later edits to mNoticeBuilder change the shown
-            // text without a new string each frame. The fixed capacity and max capacity of 128
-            // keep the builder from swapping in a new buffer, which would leave the text showing
-            // the old one. Notices longer than 128 characters throw instead of growing.
-            mMainNoticeText.DisplayText = (string)mNoticeBuilder.GetType().GetField("m_StringValue",
-                    System.Reflection.BindingFlags.NonPublic |
-                    System.Reflection.BindingFlags.Instance).GetValue(mNoticeBuilder);
+            // DisplayText is given the builder's text, and given it again wherever mNoticeBuilder
+            // changes. The fixed capacity and max capacity of 128 keep the builder from growing:
+            // notices longer than 128 characters throw.
+            mMainNoticeText.DisplayText = mNoticeBuilder.ToString();
 
             // Score
             mTimerBuilder = new StringBuilder(32, 32);
-            // Same shared-buffer binding as the notice text, capped at 32 characters. "Practice
+            // Shown the same way as the notice text, capped at 32 characters. "Practice
             // Mode ( Attempt: 00001 )" is exactly 32, so this format cannot get any longer.
-            mScoreText.DisplayText = (string)mTimerBuilder.GetType().GetField("m_StringValue",
-                        System.Reflection.BindingFlags.NonPublic |
-                        System.Reflection.BindingFlags.Instance).GetValue(mTimerBuilder);
-            // The text is appended only after binding, so it is written into the shared buffer.
             mTimerBuilder.AppendFormat("Score: {0:000000}", mScore);
+            mScoreText.DisplayText = mTimerBuilder.ToString();
 
 
             mScoreText.AttachTo(SpriteManager.Camera, false);
@@ -559,11 +547,9 @@ namespace CatGame.Screens.Levels
             // Stage
 
             mStageBuilder = new StringBuilder(32, 32);
-            // Same shared-buffer binding for the stage label, capped at 32 characters.
-            mStageText.DisplayText = (string)mStageBuilder.GetType().GetField("m_StringValue",
-                    System.Reflection.BindingFlags.NonPublic |
-                    System.Reflection.BindingFlags.Instance).GetValue(mStageBuilder);
+            // Shown the same way for the stage label, capped at 32 characters.
             mStageBuilder.AppendFormat("Stage {0:00}", mStage);
+            mStageText.DisplayText = mStageBuilder.ToString();
 
             mStageText.AttachTo(SpriteManager.Camera, false);
             mStageText.HorizontalAlignment = HorizontalAlignment.Center;
@@ -598,6 +584,7 @@ namespace CatGame.Screens.Levels
         {
             mNoticeBuilder.Length = 0;
             mNoticeBuilder.Append(text);
+            mMainNoticeText.DisplayText = mNoticeBuilder.ToString();
             mMainNoticeText.Alpha = 1f;
         }
 
@@ -619,6 +606,7 @@ namespace CatGame.Screens.Levels
                         SoundManager.Instance.PlaySoundFx(mRainbowSound, true);
                         mNoticeBuilder.Length = 0;
                         mNoticeBuilder.Append("Extra Life");
+                        mMainNoticeText.DisplayText = mNoticeBuilder.ToString();
                         mMainNoticeText.Alpha = 1f;
                     }
 
@@ -640,6 +628,7 @@ namespace CatGame.Screens.Levels
                     SoundManager.Instance.PlaySoundFx(mExtraLifeSound, true);
                     mNoticeBuilder.Length = 0;
                     mNoticeBuilder.Append("Awesome. New Personal Best Score");
+                    mMainNoticeText.DisplayText = mNoticeBuilder.ToString();
                     mMainNoticeText.Alpha = 1f;
                 }
 
@@ -673,10 +662,12 @@ namespace CatGame.Screens.Levels
                 
                 mTimerBuilder.Length = 0;
                 mTimerBuilder.AppendFormat("Score: {0:000000}", mScore);
+                mScoreText.DisplayText = mTimerBuilder.ToString();
 
 
                 mStageBuilder.Length = 0;
                 mStageBuilder.AppendFormat("Stage {0:00}", mStage);
+                mStageText.DisplayText = mStageBuilder.ToString();
             }
             else
             {
@@ -696,6 +687,7 @@ namespace CatGame.Screens.Levels
 
                 mTimerBuilder.Length = 0;
                 mTimerBuilder.AppendFormat("Practice Mode ( Attempt: {0:00000} )", mAttempts);
+                mScoreText.DisplayText = mTimerBuilder.ToString();
             }
 
             ((Catgame)FlatRedBallServices.Game).Bloom.WarpEnabled = false;
@@ -764,6 +756,7 @@ namespace CatGame.Screens.Levels
 
             mStageBuilder.Length = 0;
             mStageBuilder.AppendFormat("Stage {0:00}", mStage);
+            mStageText.DisplayText = mStageBuilder.ToString();
             mStageText.SetPixelPerfectScale(SpriteManager.Camera);
 
             // Stages are indexed from 0 while mStage counts from 1.
@@ -852,7 +845,7 @@ namespace CatGame.Screens.Levels
             switch (mLoadState)
             {
                 //if it is still loading, we simply tell the game that
-                case AsyncLoadingState.Loading:
+                case AsyncLoadingState.LoadingScreen:
 
                    
                     break;
@@ -870,7 +863,7 @@ namespace CatGame.Screens.Levels
 
                     break;
 
-                case AsyncLoadingState.NotDoingAnything:
+                case AsyncLoadingState.NotStarted:
 
                     
                     InputManager.Update();
@@ -896,6 +889,7 @@ namespace CatGame.Screens.Levels
                                 {
                                     mNoticeBuilder.Length = 0;
                                     mNoticeBuilder.Append("Go!");
+                                    mMainNoticeText.DisplayText = mNoticeBuilder.ToString();
                                     mMainNoticeText.Alpha = 1f;
                                     this.mLevelState = LevelState.Running;
                                     mStartTime = TimeManager.CurrentTime;
@@ -926,6 +920,7 @@ namespace CatGame.Screens.Levels
                                         mNoticeBuilder.Append("Notice: Trial limits practicing to 6 stages!\n");
                                     }
                                     mNoticeBuilder.AppendFormat("Starting in {0:0}", mCountDownFinished - TimeManager.CurrentTime);
+                                    mMainNoticeText.DisplayText = mNoticeBuilder.ToString();
                                     mMainNoticeText.SetPixelPerfectScale(SpriteManager.Camera);
                                     
                                     if (mCountDownStep == 3)
@@ -1063,9 +1058,10 @@ namespace CatGame.Screens.Levels
 
                                                 mLastTimerUpdate = mPlayTime;
 
-                                                // Cache this string instead of allocating every frame
+                                                // The builder is reused and the text refreshed from it
                                                 mTimerBuilder.Length = 0;
                                                 mTimerBuilder.AppendFormat("Score: {0:000000}", mScore);
+                                                mScoreText.DisplayText = mTimerBuilder.ToString();
                                                 mScoreText.SetPixelPerfectScale(SpriteManager.Camera);
 
                                                 mStageText.SetPixelPerfectScale(SpriteManager.Camera);
@@ -1185,6 +1181,7 @@ namespace CatGame.Screens.Levels
                 mAttempts++;
                 mTimerBuilder.Length = 0;
                 mTimerBuilder.AppendFormat("Practice Mode ( Attempt: {0:00000} )", mAttempts);
+                mScoreText.DisplayText = mTimerBuilder.ToString();
                 mScoreText.SetPixelPerfectScale(SpriteManager.Camera);
 
             }
@@ -1331,7 +1328,7 @@ namespace CatGame.Screens.Levels
                     {
 
 
-                        if (player != null && player.Type == Player.PlayerType.Human &&
+                        if (player != null && player.Type == PlayerType.Human &&
                                player.Controller.IsConnected && player.Controller.ButtonPushed(Xbox360GamePad.Button.Back))
                         {
                             ExitToMenu();
@@ -1343,7 +1340,7 @@ namespace CatGame.Screens.Levels
                 foreach (Player player in PlayerManager.Instance.Players)
                 {
 
-                    if (player != null && player.Type == Player.PlayerType.Human &&
+                    if (player != null && player.Type == PlayerType.Human &&
                            player.Controller.IsConnected &&
                             player.Controller.ButtonPushed(Xbox360GamePad.Button.A))
                     {
@@ -1363,12 +1360,12 @@ namespace CatGame.Screens.Levels
                 // Start always toggles pause. RightShoulder pauses only when the pause box is
                 // hidden and this is not a message pause. Any connect or disconnect of a human
                 // controller also toggles pause.
-                if (player != null && ((player.Type == Player.PlayerType.Human && 
+                if (player != null && ((player.Type == PlayerType.Human && 
                     ( player.Controller.IsConnected &&
                     (player.Controller.ButtonPushed(Xbox360GamePad.Button.Start)
                     || (player.Controller.ButtonPushed(Xbox360GamePad.Button.RightShoulder) && !mPauseWindow.Visible && !msgPause))))
                     
-                    || (player.Type == Player.PlayerType.Human && 
+                    || (player.Type == PlayerType.Human && 
                     (player.Controller.WasDisconnectedThisFrame || player.Controller.WasConnectedThisFrame))))
                 {
                     SoundManager.Instance.PlaySoundFx(mPauseSound,true);

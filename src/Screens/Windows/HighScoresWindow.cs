@@ -7,13 +7,11 @@ using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 
-using CatGame.Objects;
 using CatGame.Objects.Font;
 using CatGame.Objects.Game;
 using CatGame.Screens;
 using CatGame.Scores;
 using CatGame.Screens.Base;
-using CatGame.System;
 using CatGame.Sounds;
 
 using FlatRedBall;
@@ -21,7 +19,6 @@ using FlatRedBall.Input;
 using FlatRedBall.Instructions;
 using FlatRedBall.Graphics;
 using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 #endregion
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework.Graphics;
-using FlatRedBall.Gui;
 using FlatRedBall.Input;
 using CatGame.Screens.Base;
 using CatGame.Config;

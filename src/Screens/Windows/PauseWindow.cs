@@ -12,9 +12,7 @@ using FlatRedBall.Math.Geometry;
 using CatGame.Objects.Base;
 using CatGame.Objects.Game;
 using CatGame.Scores;
-using FlatRedBall.Texture;
 using Microsoft.Xna.Framework.Graphics;
-using System.Reflection;
 
 namespace CatGame.Screens.Windows
 {
@@ -102,24 +100,29 @@ namespace CatGame.Screens.Windows
                 // score.
                 if (mBestScore > 0)
                 {
-                    // Each builder is emptied and refilled in place rather than replaced, because
-                    // its Text holds the builder's own backing string.
+                    // Each builder is emptied and refilled in place, and its Text is given the
+                    // new text.
                     mScoreBuilder.Length = 0;
                     mScoreBuilder.Append("Personal Best Score: ").Concat(mBestScore);
+                    mBestScoreText.DisplayText = mScoreBuilder.ToString();
                 }
             }
 
             mJumpsBuilder.Length = 0;
             mJumpsBuilder.Append("Total Jumps: ").Concat(GameStatsManager.Instance.TotalJumps);
+            mTotalJumpsText.DisplayText = mJumpsBuilder.ToString();
 
             mStarsBuilder.Length = 0;
             mStarsBuilder.Append("Total Stars Collected: ").Concat(GameStatsManager.Instance.TotalStars);
+            mTotalStarsText.DisplayText = mStarsBuilder.ToString();
 
             mDeathsBuilder.Length = 0;
             mDeathsBuilder.Append("Total Deaths: ").Concat(GameStatsManager.Instance.TotalRealDeaths);
+            mTotalDeathsText.DisplayText = mDeathsBuilder.ToString();
 
             mStageBuilder.Length = 0;
             mStageBuilder.Append("Total Stages Completed: ").Concat(GameStatsManager.Instance.TotalStagesCompleted);
+            mTotalStagesText.DisplayText = mStageBuilder.ToString();
 
             mBestScoreText.SetPixelPerfectScale(SpriteManager.Camera);
             mTotalJumpsText.SetPixelPerfectScale(SpriteManager.Camera);
@@ -134,28 +137,27 @@ namespace CatGame.Screens.Windows
         public void AddToManagers(List<Layer> layers)
         {
             mScoreBuilder = new StringBuilder(64, 64);
-            // The Text is linked to the builder's private backing string by reflection before any
-            // text is appended, so appends and later refills appear in the Text directly. Capacity
-            // and maximum of 64 keep the builder from growing into a new buffer, which would break
-            // that link; longer text throws.
-            mBestScoreText.DisplayText = (string)mScoreBuilder.GetType().GetField("m_StringValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mScoreBuilder);
+            // Each Text shows its builder's text, set again in UpdateStats whenever the builder is
+            // refilled. Capacity and maximum of 64 keep the builder from growing; longer text
+            // throws.
             mScoreBuilder.Append("Personal Best Score: n/a");
+            mBestScoreText.DisplayText = mScoreBuilder.ToString();
 
             mJumpsBuilder = new StringBuilder(64, 64);
-            mTotalJumpsText.DisplayText = (string)mJumpsBuilder.GetType().GetField("m_StringValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mJumpsBuilder);
             mJumpsBuilder.Append("Total Jumps: n/a");
+            mTotalJumpsText.DisplayText = mJumpsBuilder.ToString();
 
             mStarsBuilder = new StringBuilder(64, 64);
-            mTotalStarsText.DisplayText = (string)mStarsBuilder.GetType().GetField("m_StringValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mStarsBuilder);
             mStarsBuilder.Append("Total Stars Collected: n/a");
+            mTotalStarsText.DisplayText = mStarsBuilder.ToString();
 
             mDeathsBuilder = new StringBuilder(64, 64);
-            mTotalDeathsText.DisplayText = (string)mDeathsBuilder.GetType().GetField("m_StringValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mDeathsBuilder);
             mDeathsBuilder.Append("Total Deaths: n/a");
+            mTotalDeathsText.DisplayText = mDeathsBuilder.ToString();
 
             mStageBuilder = new StringBuilder(64, 64);
-            mTotalStagesText.DisplayText = (string)mStageBuilder.GetType().GetField("m_StringValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mStageBuilder);
             mStageBuilder.Append("Total Stages Completed: n/a");
+            mTotalStagesText.DisplayText = mStageBuilder.ToString();
 
             SpriteManager.AddPositionedObject(this);
 

@@ -7,7 +7,6 @@ using CatGame.Rumble;
 using CatGame.Sounds;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Utilities;
 using Microsoft.Xna.Framework;
 
 namespace CatGame.Objects.Game.FX

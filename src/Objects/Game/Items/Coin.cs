@@ -1,10 +1,8 @@
 using CatGame.Objects.Base;
 using CatGame.Objects.Game.FX;
-using FlatRedBall.Math.Collision;
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall;
 
 namespace CatGame.Objects.Game.Items

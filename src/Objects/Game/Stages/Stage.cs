@@ -85,7 +85,7 @@ namespace CatGame.Objects.Game.Stages
         }
 
         /// <summary>
-        /// Brings collected stars back. Star1 and DarkStar spin around Z, Rainbow spins around Y,
+        /// Brings collected stars back. Star and DarkStar spin around Z, Rainbow spins around Y,
         /// and any other type keeps its velocity.
         /// </summary>
         public void ResetStars()
@@ -93,7 +93,7 @@ namespace CatGame.Objects.Game.Stages
             foreach (Star star in mStars)
             {
                 star.Visible = true;
-                if (star.Type == StarType.Star1 || star.Type == StarType.DarkStar)
+                if (star.Type == StarType.Star || star.Type == StarType.DarkStar)
                     star.RotationZVelocity = 1.5f;
                 else if (star.Type == StarType.Rainbow)
                     star.RotationYVelocity = 1.5f;
