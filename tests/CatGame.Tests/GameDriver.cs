@@ -5,8 +5,15 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Threading;
+using CatGame.Objects.Game;
+using CatGame.Objects.Game.Stages;
+using CatGame.Screens;
+using CatGame.Screens.Base;
+using CatGame.Screens.Levels;
 using FlatRedBall.Input;
+using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -137,6 +144,90 @@ namespace CatGame.Tests
             for (; field == null && type != null; type = type.BaseType)
                 field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
             return (T)field.GetValue(target);
+        }
+    
+        /// <summary>
+        /// Brings the game to the main menu with pad 0 claimed as player one (signing in the local
+        /// profile through the guide when none is), in trial, with the menu taking input.
+        /// </summary>
+        public static MainMenuScreen Menu()
+        {
+            Run(() => Guide.SimulateTrialMode = true);
+            Assert.True(Until(() => ScreenManager.CurrentScreen is MainMenuScreen || ScreenManager.CurrentScreen is GameScreen, 30f));
+            if (ScreenManager.CurrentScreen is GameScreen game)
+            {
+                Run(() => game.ExitToMenu());
+                Assert.True(Until(() => ScreenManager.CurrentScreen is MainMenuScreen, 30f));
+            }
+            var menu = (MainMenuScreen)ScreenManager.CurrentScreen;
+            Frames(2);
+            for (int i = 0; i < 2 && Run(() => PlayerManager.Instance.Players[0] == null); i++)
+                Press(Xbox360GamePad.Button.Start);
+            Assert.NotNull(PlayerManager.Instance.Players[0]);
+            Assert.Equal(MainMenuScreen.InputState.Main, menu.MainInputState);
+            return menu;
+        }
+
+        /// <summary>Moves the main menu's selection to the given entry (0 Start Game ... 5 Exit).</summary>
+        public static void Select(MainMenuScreen menu, int entry)
+        {
+            object window = Field<object>(menu, "mMainMenuWindow");
+            while (Field<int>(window, "mSelection") != entry)
+                Press(Xbox360GamePad.Button.DPadUp);
+        }
+
+        /// <summary>
+        /// Starts a game from the main menu as a player would (Start Game, A), lays ground under
+        /// the whole first stage and waits until the countdown has begun.
+        /// </summary>
+        public static GameScreen StartGame()
+        {
+            MainMenuScreen menu = Menu();
+            Select(menu, 0);
+            Press(Xbox360GamePad.Button.A);
+            Assert.True(Until(() => ScreenManager.CurrentScreen is GameScreen, 30f));
+            var game = (GameScreen)ScreenManager.CurrentScreen;
+            Ground();
+            return game;
+        }
+
+        /// <summary>Steps until the countdown has said "Go!" and the cat runs.</summary>
+        public static void UntilRunning(GameScreen game)
+        {
+            Assert.True(Until(() => Field<LevelState>(game, "mLevelState") == LevelState.Running, 5f));
+        }
+
+        /// <summary>
+        /// Lays one ground rectangle (top at Y -470, the cat's start standing height) under the
+        /// current stage, where no stage scene or collision map ships. Stages keep their maps for
+        /// the whole run, so a stage gets its ground once.
+        /// </summary>
+        public static AxisAlignedRectangle Ground()
+        {
+            return Run(() =>
+            {
+                ShapeCollection map = StageManager.Instance.CurrentStage.CollisionMap;
+                if (map.AxisAlignedRectangles.Count > 0)
+                    return map.AxisAlignedRectangles[0];
+                var ground = new AxisAlignedRectangle { X = 0, Y = -520, ScaleX = 100000, ScaleY = 50 };
+                map.AxisAlignedRectangles.Add(ground);
+                return ground;
+            });
+        }
+
+        /// <summary>Adds a shape to one of the current stage's maps; dispose removes it again.</summary>
+        public static IDisposable Place(Func<Stage, ShapeCollection> map, AxisAlignedRectangle shape)
+        {
+            ShapeCollection target = Run(() => map(StageManager.Instance.CurrentStage));
+            Run(() => target.AxisAlignedRectangles.Add(shape));
+            return new Removal(() => Run(() => target.AxisAlignedRectangles.Remove(shape)));
+        }
+
+        private sealed class Removal : IDisposable
+        {
+            private readonly Action mAction;
+            public Removal(Action action) { mAction = action; }
+            public void Dispose() { mAction(); }
         }
     }
 }
