@@ -652,11 +652,10 @@ namespace CatGame.Screens
                         mTrialBoxSprite.Visible = mTrialBoxSprite2.Visible = false;
                         mWasTrial = false;
 
-                        // This indexes by the player's slot without a PlayerIndex cast. If no
-                        // profile is signed in on that pad, the sign-in guide is shown; otherwise
-                        // score sync starts only for a non-guest, Live-connected profile that may
-                        // join online sessions.
-                        SignedInGamer sig = SignedInGamer.SignedInGamers[PlayerManager.Instance.Players[0].Index];
+                        // If no profile is signed in on the player's pad, the sign-in guide is
+                        // shown; otherwise score sync starts only for a non-guest, Live-connected
+                        // profile that may join online sessions.
+                        SignedInGamer sig = SignedInGamer.SignedInGamers[(PlayerIndex)PlayerManager.Instance.Players[0].Index];
                         if (sig == null)
                             try
                             {

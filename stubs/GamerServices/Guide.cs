@@ -7,6 +7,7 @@ namespace Microsoft.Xna.Framework.GamerServices
     public static class Guide
     {
         private static bool mSignInPending;
+        private static int mUpdatesUntilClosed;
 
         /// <summary>
         /// True (trial, unpaid) unless a test sets it to false itself. Nothing in the game or the
@@ -20,13 +21,14 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         /// <summary>
-        /// Stays true until the next GamerServicesDispatcher.Update completes the pending action.
+        /// Stays true until the second GamerServicesDispatcher.Update after the guide opened, so
+        /// the game sees the open guide for a frame, as a player takes a moment to close it.
         /// </summary>
         public static bool IsVisible { get; private set; }
 
         /// <summary>
         /// Shows the guide; the next dispatcher update signs in one local offline profile on
-        /// PlayerIndex.One, named after the OS user, and closes the guide.
+        /// PlayerIndex.One, named after the OS user, and the one after closes the guide.
         /// </summary>
         public static void ShowSignIn(int paneCount, bool onlineOnly)
         {
@@ -35,7 +37,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         /// <summary>
-        /// Shows the guide until the next dispatcher update; nothing is bought, trial stays.
+        /// Shows the guide, which closes as after a sign-in; nothing is bought, trial stays.
         /// </summary>
         public static void ShowMarketplace(PlayerIndex player)
         {
@@ -48,6 +50,7 @@ namespace Microsoft.Xna.Framework.GamerServices
                 throw new InvalidOperationException("Guide already visible.");
 
             IsVisible = true;
+            mUpdatesUntilClosed = 2;
         }
 
         internal static void CompletePending()
@@ -59,7 +62,8 @@ namespace Microsoft.Xna.Framework.GamerServices
                     SignedInGamer.SignIn(new SignedInGamer(Environment.UserName, PlayerIndex.One, false));
             }
 
-            IsVisible = false;
+            if (IsVisible && --mUpdatesUntilClosed == 0)
+                IsVisible = false;
         }
 
         internal static void Reset()
@@ -72,7 +76,7 @@ namespace Microsoft.Xna.Framework.GamerServices
     public static class GamerServicesDispatcher
     {
         /// <summary>
-        /// Completes the guide's pending action (a sign-in) and closes the guide.
+        /// Completes the guide's pending action (a sign-in), then closes the guide.
         /// </summary>
         public static void Update()
         {

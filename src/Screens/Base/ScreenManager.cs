@@ -1,4 +1,6 @@
 using System;
+using FlatRedBall;
+using FlatRedBall.Graphics;
 
 namespace CatGame.Screens.Base
 {
@@ -59,6 +61,13 @@ namespace CatGame.Screens.Base
             Screen loadedScreen = string.IsNullOrEmpty(finishedScreen.NextScreen) ? finishedScreen.AsyncLoadedScreen : null;
 
             finishedScreen.Destroy();
+
+            if (mWarnIfNotEmptyBetweenScreens &&
+                (SpriteManager.AutomaticallyUpdatedSprites.Count > 0 || TextManager.AutomaticallyUpdatedTexts.Count > 0))
+            {
+                Console.WriteLine(finishedScreen.GetType().Name + " left " + SpriteManager.AutomaticallyUpdatedSprites.Count +
+                                  " sprites and " + TextManager.AutomaticallyUpdatedTexts.Count + " texts in the managers.");
+            }
 
             // The new screen is current before it adds itself, since its objects may look it up.
             mFirstTimeCalled = true;
