@@ -1,7 +1,6 @@
 // Stand-in for FlatRedBall's PositionedObject (the FlatRedBall engine is not served): an object with
 // position, velocity, acceleration and rotation, which can be attached to a parent. The managers
 // call TimedActivity once a frame (unless the engine is paused), then UpdateDependencies.
-using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Instructions;
 
@@ -21,12 +20,10 @@ namespace FlatRedBall
 
         protected string mName;
         private PositionedObject mParent;
-        private readonly List<PositionedObject> mChildren = new List<PositionedObject>();
         private readonly InstructionList mInstructions = new InstructionList();
 
         public string Name { get { return mName; } set { mName = value; } }
         public PositionedObject Parent { get { return mParent; } }
-        public List<PositionedObject> Children { get { return mChildren; } }
         public InstructionList Instructions { get { return mInstructions; } }
 
         public PositionedObject TopParent
@@ -70,23 +67,12 @@ namespace FlatRedBall
         /// </summary>
         public void AttachTo(PositionedObject parent, bool changeRelative)
         {
-            Detach();
-            if (parent == null)
-                return;
             mParent = parent;
-            parent.mChildren.Add(this);
-            if (changeRelative)
+            if (parent != null && changeRelative)
             {
                 RelativePosition = Position - parent.Position;
                 RelativeRotation = Rotation - parent.Rotation;
             }
-        }
-
-        public void Detach()
-        {
-            if (mParent != null)
-                mParent.mChildren.Remove(this);
-            mParent = null;
         }
 
         /// <summary>
@@ -119,11 +105,6 @@ namespace FlatRedBall
             mParent.UpdateDependencies();
             Position = mParent.Position + RelativePosition;
             Rotation = mParent.Rotation + RelativeRotation;
-        }
-
-        public void ForceUpdateDependencies()
-        {
-            UpdateDependencies();
         }
     }
 }

@@ -15,9 +15,8 @@ namespace FlatRedBall
         public static Camera Camera { get; set; }
 
         public static List<Sprite> AutomaticallyUpdatedSprites { get { return mSprites; } }
-        public static List<PositionedObject> ManagedPositionedObjects { get { return mPositionedObjects; } }
-        public static List<Layer> Layers { get { return mLayers; } }
-        public static List<IDrawableBatch> DrawableBatches { get { return mDrawableBatches; } }
+        internal static List<Layer> Layers { get { return mLayers; } }
+        internal static List<IDrawableBatch> DrawableBatches { get { return mDrawableBatches; } }
 
         public static Sprite AddSprite(Sprite sprite)
         {

@@ -5,6 +5,8 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Threading;
+using EasyStorage;
+using System.IO.IsolatedStorage;
 using CatGame.Objects.Game;
 using CatGame.Objects.Game.Stages;
 using CatGame.Screens;
@@ -221,6 +223,41 @@ namespace CatGame.Tests
             ShapeCollection target = Run(() => map(StageManager.Instance.CurrentStage));
             Run(() => target.AxisAlignedRectangles.Add(shape));
             return new Removal(() => Run(() => target.AxisAlignedRectangles.Remove(shape)));
+        }
+
+        public const string Container = "Ep1cCatG4me";
+
+        /// <summary>Reads a file of the game's container through its save device; null when missing.</summary>
+        public static byte[] ReadFile(string name)
+        {
+            var device = new IsolatedStorageSaveDevice();
+            if (!device.FileExists(Container, name))
+                return null;
+            byte[] bytes = null;
+            device.Load(Container, name, stream =>
+            {
+                var copy = new MemoryStream();
+                stream.CopyTo(copy);
+                bytes = copy.ToArray();
+            });
+            return bytes;
+        }
+
+        /// <summary>Writes the file through the game's save device, or deletes it for null.</summary>
+        public static void WriteFile(string name, byte[] bytes)
+        {
+            var device = new IsolatedStorageSaveDevice();
+            if (bytes != null)
+            {
+                device.SaveAsync(Container, name, stream => stream.Write(bytes, 0, bytes.Length));
+                return;
+            }
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
+            {
+                if (store.FileExists(Path.Combine(Container, name)))
+                    store.DeleteFile(Path.Combine(Container, name));
+            }
+            Assert.False(device.FileExists(Container, name));
         }
 
         private sealed class Removal : IDisposable

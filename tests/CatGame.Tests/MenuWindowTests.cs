@@ -30,7 +30,6 @@ namespace CatGame.Tests
 {
     public class MenuWindowTests
     {
-        private const string Container = "Ep1cCatG4me";
 
         [Fact]
         public void OptionsChangeVolumesAndVibrationAndBSavesThemForTheNextStart()
@@ -348,38 +347,6 @@ namespace CatGame.Tests
             Assert.Equal(step, Run(() => bar.Current));
             Assert.Equal(step + "/10", Run(() => Field<Text>(bar, "mCurrentPoints").DisplayText));
             Assert.Equal(volume, Run(() => sound.Variables["Volume"]));
-        }
-
-        private static byte[] ReadFile(string name)
-        {
-            var device = new IsolatedStorageSaveDevice();
-            if (!device.FileExists(Container, name))
-                return null;
-            byte[] bytes = null;
-            device.Load(Container, name, stream =>
-            {
-                var copy = new MemoryStream();
-                stream.CopyTo(copy);
-                bytes = copy.ToArray();
-            });
-            return bytes;
-        }
-
-        /// <summary>Writes the file through the game's save device, or deletes it for null.</summary>
-        private static void WriteFile(string name, byte[] bytes)
-        {
-            var device = new IsolatedStorageSaveDevice();
-            if (bytes != null)
-            {
-                device.SaveAsync(Container, name, stream => stream.Write(bytes, 0, bytes.Length));
-                return;
-            }
-            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
-            {
-                if (store.FileExists(Path.Combine(Container, name)))
-                    store.DeleteFile(Path.Combine(Container, name));
-            }
-            Assert.False(device.FileExists(Container, name));
         }
     }
 }

@@ -14,7 +14,6 @@ namespace CatGame.Tests
 {
     public class StorageTests
     {
-        private const string Container = "Ep1cCatG4me";
         private const int JumpFunAndRelax = (int)(AwardmentId.JumpFun | AwardmentId.Relax);
 
         [Fact]
@@ -187,38 +186,6 @@ namespace CatGame.Tests
         private static int[] Ints(byte[] data)
         {
             return Enumerable.Range(0, 5).Select(i => BitConverter.ToInt32(data, 4 * i)).ToArray();
-        }
-
-        private static byte[] ReadFile(string name)
-        {
-            var device = new IsolatedStorageSaveDevice();
-            if (!device.FileExists(Container, name))
-                return null;
-            byte[] bytes = null;
-            device.Load(Container, name, stream =>
-            {
-                var copy = new MemoryStream();
-                stream.CopyTo(copy);
-                bytes = copy.ToArray();
-            });
-            return bytes;
-        }
-
-        /// <summary>Writes the file through the game's save device, or deletes it for null.</summary>
-        private static void WriteFile(string name, byte[] bytes)
-        {
-            var device = new IsolatedStorageSaveDevice();
-            if (bytes != null)
-            {
-                device.SaveAsync(Container, name, stream => stream.Write(bytes, 0, bytes.Length));
-                return;
-            }
-            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
-            {
-                if (store.FileExists(Path.Combine(Container, name)))
-                    store.DeleteFile(Path.Combine(Container, name));
-            }
-            Assert.False(device.FileExists(Container, name));
         }
     }
 }
