@@ -190,6 +190,21 @@ namespace CatGame.Tests
         }
 
         [Fact]
+        public void StartGameSlidesTheLoadingBoxInThenLoadsTheGameInTheBackground()
+        {
+            MainMenuScreen menu = Menu();
+            Select(menu, 0);
+            Sprite box = Run(() => Field<Sprite>(menu, "mLoadingBoxSprite"));
+            Press(Xbox360GamePad.Button.A);
+            Assert.True(Run(() => box.Visible && box.Y < -10f));
+            Assert.Equal(AsyncLoadingState.NotStarted, Run(() => menu.AsyncLoadingState));
+            Assert.True(Until(() => menu.AsyncLoadingState != AsyncLoadingState.NotStarted, 1f));
+            Assert.Equal(-10f, Run(() => box.Y));
+            Assert.True(Until(() => ScreenManager.CurrentScreen is GameScreen, 30f));
+            Menu();
+        }
+
+        [Fact]
         public void WhileTheGuideIsVisibleTheMenuTakesNoInput()
         {
             MainMenuScreen menu = Menu();
