@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using CatGame.Objects.Game;
 using CatGame.Scores;
 using CatGame.Screens;
