@@ -3,6 +3,7 @@
 // ("bounce") collision, and the ShapeManager that moves the managed shapes. Shapes are not drawn; all
 // tests are in the X/Y plane.
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Graphics;
 
@@ -305,15 +306,7 @@ namespace FlatRedBall.Math.Geometry
 
         public static void Update()
         {
-            float dt = TimeManager.SecondDifference;
-            foreach (Circle circle in mCircles)
-                circle.TimedActivity(dt);
-            foreach (AxisAlignedRectangle rectangle in mAxisAlignedRectangles)
-                rectangle.TimedActivity(dt);
-            foreach (Circle circle in mCircles)
-                circle.UpdateDependencies();
-            foreach (AxisAlignedRectangle rectangle in mAxisAlignedRectangles)
-                rectangle.UpdateDependencies();
+            PositionedObject.MoveAll(mCircles.Concat<PositionedObject>(mAxisAlignedRectangles), TimeManager.SecondDifference);
         }
     }
 }

@@ -156,11 +156,7 @@ namespace FlatRedBall.Graphics
 
         internal static void Update(float secondDifference)
         {
-            List<Text> texts = new List<Text>(mTexts);
-            foreach (Text text in texts)
-                text.TimedActivity(secondDifference);
-            foreach (Text text in texts)
-                text.UpdateDependencies();
+            PositionedObject.MoveAll(mTexts, secondDifference);
         }
     }
 }

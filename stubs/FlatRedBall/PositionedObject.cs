@@ -1,6 +1,7 @@
 // Stand-in for FlatRedBall's PositionedObject (the FlatRedBall engine is not served): an object with
 // position, velocity, acceleration and rotation, which can be attached to a parent. The managers
 // call TimedActivity once a frame (unless the engine is paused), then UpdateDependencies.
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Instructions;
 
@@ -92,6 +93,18 @@ namespace FlatRedBall
                 RelativePosition += RelativeVelocity * secondDifference;
                 RelativeRotation += RelativeRotationVelocity * secondDifference;
             }
+        }
+
+        /// <summary>
+        /// Moves every object by one frame, then places the attached ones on their parents.
+        /// </summary>
+        internal static void MoveAll(IEnumerable<PositionedObject> objects, float secondDifference)
+        {
+            List<PositionedObject> moved = new List<PositionedObject>(objects);
+            foreach (PositionedObject positionedObject in moved)
+                positionedObject.TimedActivity(secondDifference);
+            foreach (PositionedObject positionedObject in moved)
+                positionedObject.UpdateDependencies();
         }
 
         /// <summary>

@@ -101,22 +101,12 @@ namespace FlatRedBall
         /// </summary>
         internal static void Update(float secondDifference)
         {
-            List<Sprite> sprites = new List<Sprite>(mSprites);
-            List<PositionedObject> objects = new List<PositionedObject>(mPositionedObjects);
-
+            List<PositionedObject> moved = new List<PositionedObject>();
             if (Camera != null)
-                Camera.TimedActivity(secondDifference);
-            foreach (Sprite sprite in sprites)
-                sprite.TimedActivity(secondDifference);
-            foreach (PositionedObject positionedObject in objects)
-                positionedObject.TimedActivity(secondDifference);
-
-            if (Camera != null)
-                Camera.UpdateDependencies();
-            foreach (PositionedObject positionedObject in objects)
-                positionedObject.UpdateDependencies();
-            foreach (Sprite sprite in sprites)
-                sprite.UpdateDependencies();
+                moved.Add(Camera);
+            moved.AddRange(mPositionedObjects);
+            moved.AddRange(mSprites);
+            PositionedObject.MoveAll(moved, secondDifference);
 
             foreach (IDrawableBatch batch in new List<IDrawableBatch>(mDrawableBatches))
             {
