@@ -1,4 +1,4 @@
-// Stand-in for XNA 4's Microsoft.Xna.Framework.GamerServices gamers (Xbox profiles, not in MonoGame): Gamer, SignedInGamer, FriendGamer, their collections, GamerPrivileges, SignedIn/SignedOut event args, and small helpers for tests.
+// Stand-in for XNA 4's Microsoft.Xna.Framework.GamerServices gamers (Xbox profiles, not in MonoGame): Gamer, SignedInGamer, FriendGamer, their collections, GamerPrivileges, SignedOut event args, and small helpers for tests.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -20,11 +20,6 @@ namespace Microsoft.Xna.Framework.GamerServices
         public static SignedInGamerCollection SignedInGamers
         {
             get { return mSignedInGamers; }
-        }
-
-        public override string ToString()
-        {
-            return Gamertag;
         }
     }
 
@@ -61,8 +56,6 @@ namespace Microsoft.Xna.Framework.GamerServices
     {
         private readonly List<FriendGamer> mFriends = new List<FriendGamer>();
 
-        public static event EventHandler<SignedInEventArgs> SignedIn;
-
         public static event EventHandler<SignedOutEventArgs> SignedOut;
 
         internal SignedInGamer(string gamertag, PlayerIndex playerIndex, bool live)
@@ -95,15 +88,13 @@ namespace Microsoft.Xna.Framework.GamerServices
         internal static void SignIn(SignedInGamer gamer)
         {
             SignedInGamers.Add(gamer);
-            if (SignedIn != null)
-                SignedIn(null, new SignedInEventArgs(gamer));
         }
 
         #region Test helpers
 
         /// <summary>
         /// For tests: signs in a Live profile with the given friends on that pad (signing out
-        /// whoever was there) and raises SignedIn.
+        /// whoever was there).
         /// </summary>
         public static SignedInGamer SignInLive(PlayerIndex playerIndex, string gamertag, params string[] friends)
         {
@@ -185,16 +176,6 @@ namespace Microsoft.Xna.Framework.GamerServices
         {
             Items.Clear();
         }
-    }
-
-    public class SignedInEventArgs : EventArgs
-    {
-        public SignedInEventArgs(SignedInGamer gamer)
-        {
-            Gamer = gamer;
-        }
-
-        public SignedInGamer Gamer { get; private set; }
     }
 
     public class SignedOutEventArgs : EventArgs
