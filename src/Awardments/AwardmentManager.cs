@@ -241,8 +241,8 @@ namespace CatGame.Awardments
                 // Cancels the camera's Z, so the popup sits at world Z 0. For example, camera Z 40
                 // gives RelativeZ -40.
                 mPopup.RelativeZ = -SpriteManager.Camera.Z;
-                // For example, camera Y 0 and an edge value of 30 give RelativeY -15.
-                mPopup.RelativeY = (SpriteManager.Camera.Y - SpriteManager.Camera.RelativeYEdgeAt(SpriteManager.Camera.Z)) * 0.5f;
+                // For example, an edge value of 30 gives RelativeY -15.
+                mPopup.RelativeY = -SpriteManager.Camera.RelativeYEdgeAt(SpriteManager.Camera.Z) * 0.5f;
                 mPopup.AddToManagers(id, layers);
             }
         }

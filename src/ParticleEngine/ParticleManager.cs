@@ -545,7 +545,7 @@ namespace CatGame.ParticleEngine
 							ReleaseColour = new ColourRange()
 							{
 								Blue = new Range(0.6f, 0.8f),
-                                Green = new Range(3, .5f),
+                                Green = new Range(.3f, .5f),
                                 Red = new Range(0.3f, 0.3f),
 							},
                             ParticleTexture = FlatRedBallServices.Load<Texture2D>(@"Content\sprite\particles\Particle004"),

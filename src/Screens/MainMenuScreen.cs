@@ -368,6 +368,7 @@ namespace CatGame.Screens
 
             mHighScoresWindow = new HighScoresWindow(ContentManagerName);
             mHighScoresWindow.AddToManagers(Layers);
+            mHighScoresWindow.UpdateButtons();
             // Scores load before the window is first shown. The false argument is passed as given.
             mHighScoresWindow.UpdateScores(false);
 
@@ -406,7 +407,7 @@ namespace CatGame.Screens
             mPressStartSprite.Y = -8;
             mPressStartSprite.ScaleX = 0.5f * mPressStartSprite.Texture.Width / SpriteManager.Camera.PixelsPerUnitAt(mPressStartSprite.Z);
             mPressStartSprite.ScaleY = 0.5f * mPressStartSprite.Texture.Height / SpriteManager.Camera.PixelsPerUnitAt(mPressStartSprite.Z);
-            mPressStartSprite.Visible = mScreenState == ScreenState.WaitForController;
+            mBlackBgOverlay.Visible = mPressStartSprite.Visible = mScreenState == ScreenState.WaitForController;
 
             mLockedTrialBoxSprite = SpriteManager.AddSprite(@"Content\sprite\CatTrialLockBox", ContentManagerName, Layers[2]);
             mLockedTrialBoxSprite.ScaleX = 0.5f * mLockedTrialBoxSprite.Texture.Width / SpriteManager.Camera.PixelsPerUnitAt(mLockedTrialBoxSprite.Z);

@@ -120,6 +120,16 @@ namespace CatGame.Tests
         }
 
         [Fact]
+        public void AVisibleBarBuiltWithoutPointsOrPercentageShowsNeitherText()
+        {
+            Menu();
+            EnergyBar bar = Run(() => new EnergyBar(@"Content\sprite\barEmpty", @"Content\sprite\barFull", 200, 25, 10, 5,
+                Vector3.One, true, false, false, FlatRedBallServices.GlobalContentManager));
+            Assert.False(Run(() => Field<Text>(bar, "mCurrentPoints").Visible));
+            Assert.False(Run(() => Field<Text>(bar, "mPercentage").Visible));
+        }
+
+        [Fact]
         public void HelpSlidesInAndBSlidesItOut()
         {
             MainMenuScreen menu = Menu();

@@ -14,6 +14,7 @@ using CatGame.Sounds;
 using FlatRedBall;
 using FlatRedBall.Audio;
 using FlatRedBall.Graphics;
+using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Input;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
@@ -144,7 +145,34 @@ namespace CatGame.Tests
             Assert.Equal(x, Run(() => cat.X));
             Frames(1);
             Assert.True(Run(() => cat.X) > x);
+
+            Press(Button.Start);
+            Run(() => Microsoft.Xna.Framework.GamerServices.Guide.ShowMarketplace(PlayerIndex.One));
+            Frames(3);
+            Assert.True(Paused(game));
+            Assert.True(Run(() => Field<PauseWindow>(game, "mPauseWindow").Visible));
             Menu();
+        }
+
+        [Fact]
+        public void APauseWindowOpensWithNoPlayerInTheFirstSlot()
+        {
+            GameScreen game = StartGame();
+            Player player = Run(() => PlayerManager.Instance.Players[0]);
+            try
+            {
+                Run(() =>
+                {
+                    PlayerManager.Instance.Players[0] = null;
+                    var window = new PauseWindow();
+                    window.AddToManagers(game.Layers);
+                    window.RemoveFromManagers();
+                });
+            }
+            finally
+            {
+                Run(() => PlayerManager.Instance.Players[0] = player);
+            }
         }
 
         [Fact]
@@ -292,6 +320,22 @@ namespace CatGame.Tests
             Assert.InRange(shaken.Y - start.Y, -0.1f, 0.1f);
             Frames(20);
             Assert.Equal(start, Run(() => SpriteManager.Camera.Position));
+        }
+
+        [Fact]
+        public void ASmallSpriteExplosionPlaysTheWholeSheetOnceAndGoesBackToThePool()
+        {
+            GameScreen game = StartGame();
+            UntilRunning(game);
+            List<Explosion> active = Run(() => Field<List<Explosion>>(FXManager.Instance, "mActiveExplosions"));
+            Run(() => FXManager.Instance.AddExplosion(ExplosionType.SmallSprite, SpriteManager.Camera.Position));
+            Explosion explosion = Run(() => active.Single());
+            Assert.True(Run(() => explosion.Used));
+            AnimationChain chain = Run(() => Field<Sprite>(explosion, "mSprite").AnimationChains.Single());
+            Assert.Equal(0f, Run(() => chain[0].TopCoordinate));
+            Assert.Equal(1f, Run(() => chain[24].BottomCoordinate), 4);
+            Assert.True(Until(() => active.Count == 0, 2f));
+            Assert.False(Run(() => explosion.Used));
         }
 
         [Fact]

@@ -51,7 +51,7 @@ namespace CatGame.Objects.Base
 
 		public void Stop()
 		{
-			if (mVideoPlayer.State == MediaState.Playing)
+			if (mVideoPlayer.State != MediaState.Stopped)
 			{
 				mVideoPlayer.Stop();
 			}
@@ -87,8 +87,9 @@ namespace CatGame.Objects.Base
 
 		public void Destroy()
 		{
-			// Only stops playback. The player and sprite batch are not disposed here.
 			Stop();
+			mVideoPlayer.Dispose();
+			mSpriteBatch.Dispose();
 		}
 
 		public bool UpdateEveryFrame

@@ -78,7 +78,7 @@ namespace CatGame.Objects.Game
             mCurrentPoints.AttachTo(this, true);
             mCurrentPoints.AdjustPositionForPixelPerfectDrawing = true;
             mCurrentPoints.SetPixelPerfectScale(SpriteManager.Camera);
-            mCurrentPoints.Visible = visible;
+            mCurrentPoints.Visible = visible && showPoints;
             mCurrentPoints.HorizontalAlignment = HorizontalAlignment.Center;
             mCurrentPoints.Font = FontManager.Instance.getFont(FontType.Bglt);
 
@@ -89,7 +89,7 @@ namespace CatGame.Objects.Game
             // Puts the percentage just past the bar's right edge: half the bar width plus half a
             // world unit.
             mPercentage.RelativeX += mFullScale + 0.5f;
-            mPercentage.Visible = visible;
+            mPercentage.Visible = visible && showPercentage;
             mPercentage.Font = FontManager.Instance.getFont(FontType.Bglt);
         }
 

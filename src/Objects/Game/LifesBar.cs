@@ -165,9 +165,9 @@ namespace CatGame.Objects.Game
                 return false;
             }
 
-            // Shows the sprite at the old count, then increments. For example, 3 lives shows
-            // sprite index 3 and the count becomes 4.
-            mLifeSprites[mCurrentLifes++].Visible = true;
+            // Shows the sprite at the old count while the bar is visible, then increments. For
+            // example, 3 lives shows sprite index 3 and the count becomes 4.
+            mLifeSprites[mCurrentLifes++].Visible = mVisible;
             return true;
         }
 
@@ -200,7 +200,7 @@ namespace CatGame.Objects.Game
 
             foreach (var sprite in mLifeSprites) 
             {
-                sprite.Visible = mBaseLifes - 1 >= index;
+                sprite.Visible = mVisible && mBaseLifes - 1 >= index;
                 index++;
             }
         }

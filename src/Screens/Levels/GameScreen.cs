@@ -1378,9 +1378,9 @@ namespace CatGame.Screens.Levels
             //Check for Guide
             if (Guide.IsVisible && !mGuidePause)
             {
-                mGuidePause = true;
                 if (!mPaused)
                 {
+                    mGuidePause = true;
                     PauseGame(PauseType.Neutral, true);
                 }
             }

@@ -65,15 +65,14 @@ namespace CatGame.Screens.Windows
             SpriteManager.AddToLayer(mFrameSprite, layers[4]);
             mFrameSprite.AttachTo(this, false);
 
-            // Column layout: entries step down 3.8 units at a time from Y 5. On the 6th entry
-            // (i%6==0) the layout moves to X 7 and starts again at Y 5. That resets on every
-            // multiple of 6, so a 12th entry would also restart at the top of the same column.
+            // Column layout: entries step down 3.8 units at a time from Y 5. On the 6th entry the
+            // layout moves to X 7 and starts again at Y 5; later entries go on down that column.
             float posX = -20;
             float posY = 5;
             int i = 1;
             foreach (AwardmentListEntry entry in mEntries)
             {
-                if (i%6 == 0)
+                if (i == 6)
                 {
                     posX = 7;
                     posY = 5;
@@ -112,7 +111,7 @@ namespace CatGame.Screens.Windows
             int i = 1;
             foreach (AwardmentListEntry entry in mEntries)
              {
-                 if (i%6 == 0)
+                 if (i == 6)
                  {
                      posX = 7;
                      posY = 5;

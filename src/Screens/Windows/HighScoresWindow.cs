@@ -441,6 +441,7 @@ namespace CatGame.Screens.Windows
                     if (!mTableMode)
                     {
                         mFilterMode = false;
+                        mFriendFilterText.DisplayText = "Show Friends Only";
                     }
 
                     // Buttons are refreshed before the scores, and UpdateScores then sets the My

@@ -198,8 +198,7 @@ namespace CatGame.Screens.Windows
             mTotalStagesText.RelativeX = -225;
             mTotalStagesText.SetPixelPerfectScale(SpriteManager.Camera);
 
-            // Players[0] is used without the null check the constructor makes.
-            SignedInGamer sg = Gamer.SignedInGamers[(PlayerIndex)PlayerManager.Instance.Players[0].Index];
+            SignedInGamer sg = PlayerManager.Instance.Players[0] == null ? null : Gamer.SignedInGamers[(PlayerIndex)PlayerManager.Instance.Players[0].Index];
             if (sg != null && !sg.IsGuest)
             {
                 UpdateStats(sg.IsSignedInToLive);

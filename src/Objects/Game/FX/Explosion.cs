@@ -37,13 +37,13 @@ namespace CatGame.Objects.Game.FX
 
             // Builds 25 frames of 0.05 s each (1.25 s per cycle) from one texture split into
             // 0.2-wide cells, five per row. The column resets and the row offset grows by 0.2 at
-            // the start of every fifth frame. For example, frame 7 uses column 2: left 0.4, right
-            // 0.6.
+            // the start of every fifth frame after the first. For example, frame 7 uses row 1 and
+            // column 2: top 0.2, left 0.4, right 0.6.
             for (var i = 0; i < 25; i++)
             {
                 chain.Add(new AnimationFrame("Content\\sprite\\explosion0", 0.05F, cmName));
 
-                if (i % 5 == 0) 
+                if (i % 5 == 0 && i > 0) 
                 {
                     y += 0.2F;
                     x = 0;

@@ -48,14 +48,16 @@ namespace CatGame.Objects.Game.FX
         #region methods
 
         /// <summary>
-        /// Must run before AddFlyText, which takes texts from this pool. Only the floating text
-        /// pool is filled in advance; the explosion pool is only cleared.
+        /// Must run before AddExplosion and AddFlyText, which take explosions and texts from
+        /// these pools, both filled in advance.
         /// </summary>
         public void Init(string cmName)
         {
             mCmName = cmName;
             mExplosionPool.Clear();
             mActiveExplosions.Clear();
+            for(int x = 0; x < mExplosionPoolSize; x++)
+                mExplosionPool.AddToPool(new Explosion(mCmName));
             
             mFlyTextPool.Clear();
             mActiveFlyTexts.Clear();
@@ -74,7 +76,7 @@ namespace CatGame.Objects.Game.FX
             switch (type)
             {
                 case ExplosionType.SmallSprite:
-                    // SmallSprite explosions are drawn from the pool, which Init leaves empty.
+                    // SmallSprite explosions are drawn from the pool that Init fills.
                     newExp = mExplosionPool.GetNextAvailable();
                     newExp.Position = position;
                     newExp.AddToManagers();
